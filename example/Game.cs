@@ -25,7 +25,8 @@ public static class Game
         Engine.Scenes["Main"] = BuildMain;
     }
 
-    // The circle's centre is at the origin; pins stop 1.5 below it with their heads 1 further out.
+    // The circle's centre is at the origin; pins stop 1.5 below it with their heads 1 further out,
+    // so heads of radius 0.05 touch only when two pins land within about 2 degrees.
     static void BuildMain()
     {
         Make("Main Camera", null, 0, "MainCamera").AddComponent<Camera>().backgroundColor = Color.white;
