@@ -142,6 +142,8 @@ public class GameManager : MonoBehaviour
                 return;
             fireTime = Time.timeSinceLevelLoad;
             currentPin.Fire();
+            endPin = currentPin.GetComponent<SpriteRenderer>();
+            endPinHand = currentPin.GetComponentInChildren<PinHead>().GetComponent<SpriteRenderer>();
             // A new pin is spawned straight after each shot so one always waits at the spawn
             // point.
             SpawnPin();
@@ -224,14 +226,9 @@ public class GameManager : MonoBehaviour
         StartCoroutine(gameOverAnim());
         Invoke("RestartBtnEnable", 0.5f);
         circleMain.GetComponent<SpriteRenderer>().color = Color.black;
-        GameObject[] pins = GameObject.FindGameObjectsWithTag("Pin");
-        // The last pin found is the one just spawned at the spawn point, so the second-to-last is
-        // taken as the pin that crashed; this depends on the order the find call returns.
-        GameObject crashedPin = pins[pins.Length - 2];
-        crashedPin.GetComponent<SpriteRenderer>().color = Color.white;
-        GameObject[] pinHands = GameObject.FindGameObjectsWithTag("PinHead");
-        GameObject crashedPinHand = pinHands[pinHands.Length - 2];
-        crashedPinHand.GetComponent<SpriteRenderer>().color = Color.white;
+        // The pin fired last is the one that crashed.
+        endPin.color = Color.white;
+        endPinHand.color = Color.white;
 
     }
 

@@ -88,6 +88,7 @@ public class Component : Object
     public Transform transform => gameObject.transform;
     public string tag => gameObject.tag;
 
+    public T GetComponent<T>() => gameObject.GetComponent<T>();
     public T GetComponentInChildren<T>() => gameObject.GetComponentsInChildren<T>().FirstOrDefault();
 }
 
