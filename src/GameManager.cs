@@ -28,7 +28,7 @@ public class GameManager : MonoBehaviour
     private GameObject reStart;
 
     private SpriteRenderer endPin;
-    private SpriteRenderer endPinHand;
+    private SpriteRenderer endPinHead;
 
     public GameObject dialog;
     private GameObject currentDialog;
@@ -143,7 +143,7 @@ public class GameManager : MonoBehaviour
             fireTime = Time.timeSinceLevelLoad;
             currentPin.Fire();
             endPin = currentPin.GetComponent<SpriteRenderer>();
-            endPinHand = currentPin.GetComponentInChildren<PinHead>().GetComponent<SpriteRenderer>();
+            endPinHead = currentPin.GetComponentInChildren<PinHead>().GetComponent<SpriteRenderer>();
             // A new pin is spawned straight after each shot so one always waits at the spawn
             // point.
             SpawnPin();
@@ -228,7 +228,7 @@ public class GameManager : MonoBehaviour
         circleMain.GetComponent<SpriteRenderer>().color = Color.black;
         // The pin fired last is the one that crashed.
         endPin.color = Color.white;
-        endPinHand.color = Color.white;
+        endPinHead.color = Color.white;
 
     }
 
