@@ -13,7 +13,7 @@ public class Global : MonoBehaviour
     {
         // A static constructor runs once per domain, so this object is created only once and
         // survives scene loads.
-        var myGlobal = new GameObject("Globa");
+        var myGlobal = new GameObject("Global");
         DontDestroyOnLoad(myGlobal);
         instance = myGlobal.AddComponent<Global>();
     }
