@@ -1,5 +1,4 @@
-// Stands in for the Unity engine, which can't be had here: scene loading, the UI and the namespace
-// UnityEngine.PlayerLoop, which Loading.cs names in a using.
+// Stands in for the Unity engine, which can't be had here: scene loading and the UI.
 namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
@@ -31,12 +30,5 @@ namespace UnityEngine.UI
 
             public void Invoke() => calls?.Invoke();
         }
-    }
-}
-
-namespace UnityEngine.PlayerLoop
-{
-    class Marker
-    {
     }
 }
